@@ -166,7 +166,7 @@ namespace CustomDrawSample
         {
           // string.CompareTo is culture-sensitive, so tour names are ordered by the current
           // culture.
-          x = ((string)item1.GetProperty("Tour")).CompareTo((string)item2.GetProperty("Tour"));
+          x = string.Compare((string)item1.GetProperty("Tour"), (string)item2.GetProperty("Tour"));
 
           if (x == 0)
             x = item1.CompareTo(item2);
@@ -210,18 +210,15 @@ namespace CustomDrawSample
       string firstItemTour = (string)gantt1.Tasks[0].GetProperty("Tour");
       int firstItemRow = gantt1.Tasks[0].RowIndex;
 
-      for (int i = 0; i < gantt1.Tasks.Count; i++)
+      for (int i = 0; i <= gantt1.Tasks.Count; i++)
       {
-        KS.Gantt.TaskItem task = gantt1.Tasks[i];
+        KS.Gantt.TaskItem task = gantt1.Tasks[Math.Min(i, gantt1.Tasks.Count - 1)];
         string itemTour = (string)task.GetProperty("Tour");
 
-        // A run is closed when the tour or the row changes, and also at the last task.
-        if ((firstItemTour != itemTour) || (task.RowIndex != firstItemRow) || (i == gantt1.Tasks.Count - 1))
+        // A run is closed when the tour or the row changes, and also after the last task.
+        if ((firstItemTour != itemTour) || (task.RowIndex != firstItemRow) || (i == gantt1.Tasks.Count))
         {
           // Draw a box around the tasks of the first tour
-
-          if (i == gantt1.Tasks.Count - 1)
-            lastItemEnd = lastItemEnd = task.EndDate;
 
           Rectangle rowRectangle = gantt1.RowBounds(firstItemRow);
           int fromX = gantt1.Date2x(firstItemStart);
