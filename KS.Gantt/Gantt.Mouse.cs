@@ -219,6 +219,7 @@ namespace KS.Gantt
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
             base.OnMouseDoubleClick(e);
+            Hover(null, Point.Empty);
             GanttItem item = FindItem(e.X, e.Y);
             if (item != null)
                 ItemDoubleClick?.Invoke(this, new GanttItemMouseEventArgs(item));

@@ -288,7 +288,10 @@ namespace KS.Gantt
                         Rectangle to = BarBounds(task, task.RowIndex);
                         int y1 = from.Y + from.Height / 2;
                         int y2 = to.Y + to.Height / 2;
-                        g.DrawLines(pen, new[] { new Point(from.Right, y1), new Point(from.Right + 6, y1), new Point(from.Right + 6, y2), new Point(to.X - 1, y2) });
+                        int turn = to.X - 8 >= from.Right + 6 ? from.Right + 6 : to.X - 8;
+                        int yMid = to.X - 8 >= from.Right + 6 ? y1 : (y2 > y1 ? to.Y - 2 : to.Bottom + 2);
+                        g.DrawLines(pen, new[] { new Point(from.Right, y1), new Point(from.Right + 6, y1), new Point(from.Right + 6, yMid),
+                            new Point(turn, yMid), new Point(turn, y2), new Point(to.X - 1, y2) });
                         g.FillPolygon(brush, new[] { new Point(to.X, y2), new Point(to.X - 5, y2 - 4), new Point(to.X - 5, y2 + 4) });
                     }
                 }

@@ -216,6 +216,7 @@ namespace HelloWorld
 
             //resouce calendar combinates
             KS.Gantt.Calendars.Calendar resCalendar = new KS.Gantt.Calendars.Calendar();
+            gantt1.CalendarList.Add(resCalendar);
             // The resource calendar is linked to the project calendar through its key.
             resCalendar.InheritedCalendarKey = projectCalendar.Key;
             resCalendar.SetWorkingDay(DayOfWeek.Wednesday, false);
