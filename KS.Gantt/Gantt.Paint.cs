@@ -71,7 +71,7 @@ namespace KS.Gantt
                     Rectangle cell = new Rectangle(x1, y, Date2x(Next(d, unit)) - x1, height);
                     style.BackgroundStyle.Fill(g, cell, BarStyles.Rectangle);
                     GridLineStyle.Draw(g, cell.Right - 1, y, cell.Right - 1, y + height);
-                    g.DrawString(d.ToString(HeaderFormat(unit, unit != Granularity)), Font, text, new RectangleF(Math.Max(cell.X, 0) + 2, cell.Y, Math.Max(cell.Width - 2, 200), cell.Height), format);
+                    g.DrawString(d.ToString(HeaderFormat(unit, unit != Granularity)), Font, text, new RectangleF(Math.Max(cell.X, 0) + 2, cell.Y, cell.Right - Math.Max(cell.X, 0) - 2, cell.Height), format);
                 }
             }
         }

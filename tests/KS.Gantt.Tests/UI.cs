@@ -68,14 +68,15 @@ namespace KS.Gantt.Tests
         }
 
         /// <summary>
-        /// Runs act on the first open form of type T once a modal loop shows it.
+        /// Runs act on the first open form of type T (whose type is named typeName, where given)
+        /// once a modal loop shows it.
         /// </summary>
-        public static void WhenOpen<T>(Action<T> act) where T : Form
+        public static void WhenOpen<T>(Action<T> act, string typeName = null) where T : Form
         {
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => typeName == null || f.GetType().Name == typeName);
                 if (form == null)
                     return;
                 timer.Dispose();
