@@ -247,16 +247,16 @@ namespace KS.Gantt
         private void DrawAllocation(Graphics g, ResourceItem resource, Rectangle row)
         {
             int bottom = row.Y + (RowHeight + BarHeight) / 2;
-            double unit = ResourceBarStyleMode == ResourceBarStyleModes.Double ? BarHeight / 2.0 : BarHeight;
+            bool split = ResourceBarStyleMode == ResourceBarStyleModes.Double;
             foreach (LoadSegment s in Allocation(resource))
             {
                 int x1 = Date2x(s.From);
                 int width = Date2x(s.To) - x1;
-                int within = (int)(unit * Math.Min(1, s.Load));
+                int within = (int)Math.Min(BarHeight * (split ? Math.Min(1, s.Load) : s.Load), bottom - row.Y);
                 ResourceBarStyle.BackgroundStyle.Fill(g, new Rectangle(x1, bottom - within, width, within), BarStyles.Rectangle);
-                if (ResourceBarStyleMode == ResourceBarStyleModes.Double && s.Load > 1)
+                if (split && s.Load > 1)
                 {
-                    int over = (int)(unit * Math.Min(1, s.Load - 1));
+                    int over = (int)Math.Min(BarHeight * (s.Load - 1), bottom - within - row.Y);
                     g.FillRectangle(Brushes.Crimson, x1, bottom - within - over, width, over);
                 }
                 if (width > 30)

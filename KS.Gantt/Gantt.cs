@@ -500,11 +500,8 @@ namespace KS.Gantt
         /// </summary>
         public void ResumeItemLayout()
         {
-            if (--layoutSuspendCount <= 0)
-            {
-                layoutSuspendCount = 0;
+            if (--layoutSuspendCount == 0)
                 RequestLayout();
-            }
         }
 
         public void BeginInit()

@@ -79,7 +79,7 @@ namespace KS.Gantt.Tests
             gantt.Granularity = Granularities.Day;
             UI.Field<HScrollBar>(gantt, "hBar").Value += gantt.Date2x(over.From) - 10;
             int bottom = gantt.RowBounds(0).Y + (gantt.RowHeight + gantt.BarHeight) / 2;
-            Assert.Equal(Color.Crimson.ToArgb(), UI.Render(gantt).GetPixel(gantt.Date2x(over.From) + 5, bottom - gantt.BarHeight / 2 - 1).ToArgb());
+            Assert.Equal(Color.Crimson.ToArgb(), UI.Render(gantt).GetPixel(gantt.Date2x(over.From) + 5, bottom - gantt.BarHeight - 1).ToArgb());
         }
 
         [Fact]
