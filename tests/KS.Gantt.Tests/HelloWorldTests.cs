@@ -81,6 +81,16 @@ namespace KS.Gantt.Tests
         }
 
         [Fact]
+        public void DragFromTaskOntoTaskAddsADependency()
+        {
+            TaskItem third = gantt.AddTask(DateTime.Now.AddDays(6), DateTime.Now.AddDays(8), "Task 3");
+            DateTime start = Task("Hello World").StartDate;
+            UI.Drag(gantt, UI.Center(Bar(Task("Hello World"))), UI.Center(Bar(third)));
+            Assert.Equal(Task("Hello World"), third.Predecessors.Single().Key);
+            Assert.Equal(start, Task("Hello World").StartDate);
+        }
+
+        [Fact]
         public void DoubleClickOpensTheEditorAndOkApplies()
         {
             TaskItem task = Task("Task 2");
