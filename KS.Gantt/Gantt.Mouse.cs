@@ -88,9 +88,9 @@ namespace KS.Gantt
                 Restore();
                 dragMode = DragModes.Link;
             }
-            if (dragMode == DragModes.Move || dragMode == DragModes.Resize)
+            dragged |= Math.Abs(e.X - dragStart.X) > 2;
+            if (dragged && (dragMode == DragModes.Move || dragMode == DragModes.Resize))
                 DragTo(e.X);
-            dragged |= dragMode == DragModes.Move || dragMode == DragModes.Resize || Math.Abs(e.X - dragStart.X) > 2;
             Invalidate();
         }
 
@@ -99,8 +99,6 @@ namespace KS.Gantt
         /// </summary>
         private void DragTo(int x)
         {
-            if (x == dragStart.X && !dragged)
-                return;
             TimeSpan delta = x2Date(x) - x2Date(dragStart.X);
             SuspendItemLayout();
             foreach (KeyValuePair<TaskItem, DateTime[]> moved in dragOriginals)

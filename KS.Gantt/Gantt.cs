@@ -391,8 +391,13 @@ namespace KS.Gantt
         public void ShowSolveDialog()
         {
             using (SolveDialog dialog = new SolveDialog(Tasks.Items))
-                if (dialog.ShowDialog(FindForm()) == DialogResult.OK)
-                    dialog.Apply();
+            {
+                if (dialog.ShowDialog(FindForm()) != DialogResult.OK)
+                    return;
+                SuspendItemLayout();
+                dialog.Apply();
+                ResumeItemLayout();
+            }
         }
 
         /// <summary>
