@@ -198,7 +198,24 @@ namespace KS.Gantt.Calendars
         internal virtual IList<WorkingHour> HoursAt(DateTime date)
         {
             CalendarException exception = FindException(date);
-            return exception != null ? exception.Hours() : WeekHours(date.DayOfWeek);
+            return Merge(exception != null ? exception.Hours() : WeekHours(date.DayOfWeek));
+        }
+
+        /// <summary>
+        /// The union of the ranges: in order, joined where they overlap or touch.
+        /// </summary>
+        internal static IList<WorkingHour> Merge(IEnumerable<WorkingHour> hours)
+        {
+            List<WorkingHour> result = new List<WorkingHour>();
+            foreach (WorkingHour h in hours.OrderBy(h => h.From))
+            {
+                WorkingHour last = result.LastOrDefault();
+                if (last != null && h.From <= last.To)
+                    result[result.Count - 1] = new WorkingHour(last.From, Math.Max(last.To, h.To));
+                else
+                    result.Add(h);
+            }
+            return result;
         }
 
         internal IList<WorkingHour> WeekHours(DayOfWeek day)
@@ -243,25 +260,15 @@ namespace KS.Gantt.Calendars
         /// </summary>
         internal override IList<WorkingHour> HoursAt(DateTime date)
         {
-            List<WorkingHour> result = new List<WorkingHour>();
             IList<WorkingHour> a = first.HoursAt(date);
             IList<WorkingHour> b = second.HoursAt(date);
-            if (mode == CalendarCombinationModes.Intersection)
-            {
-                foreach (WorkingHour x in a)
-                    foreach (WorkingHour y in b)
-                        if (Math.Min(x.To, y.To) > Math.Max(x.From, y.From))
-                            result.Add(new WorkingHour(Math.Max(x.From, y.From), Math.Min(x.To, y.To)));
-                return result;
-            }
-            foreach (WorkingHour h in a.Concat(b).OrderBy(h => h.From))
-            {
-                WorkingHour last = result.LastOrDefault();
-                if (last != null && h.From <= last.To)
-                    result[result.Count - 1] = new WorkingHour(last.From, Math.Max(last.To, h.To));
-                else
-                    result.Add(h);
-            }
+            if (mode == CalendarCombinationModes.Union)
+                return Merge(a.Concat(b));
+            List<WorkingHour> result = new List<WorkingHour>();
+            foreach (WorkingHour x in a)
+                foreach (WorkingHour y in b)
+                    if (Math.Min(x.To, y.To) > Math.Max(x.From, y.From))
+                        result.Add(new WorkingHour(Math.Max(x.From, y.From), Math.Min(x.To, y.To)));
             return result;
         }
     }

@@ -51,6 +51,7 @@ namespace KS.Gantt
         {
             base.OnMouseDown(e);
             Focus();
+            Hover(null, Point.Empty);
             if (e.Button != MouseButtons.Left || e.Y < HeaderHeight)
                 return;
             dragStart = dragNow = e.Location;

@@ -214,10 +214,10 @@ namespace KS.Gantt
             if (task == null)
                 return;
             int right = Math.Max(rect.Right, textX + (int)g.MeasureString(text, Font).Width) + 4;
+            if (ShowIcons)
+                right = DrawIcons(g, task, right + 4, rect.Y + rect.Height / 2);
             if ((ItemTextDisplay & ItemTextDisplayModes.ResourcesListRight) != 0 && task.Assignments.Count > 0)
                 g.DrawString(ResourcesText(task), Font, Brushes.DimGray, right, textY);
-            if (ShowIcons)
-                DrawIcons(g, task, rect);
         }
 
         /// <summary>
@@ -229,16 +229,17 @@ namespace KS.Gantt
         }
 
         /// <summary>
-        /// A status dot and one mark per priority step, left of the bar.
+        /// A status dot and one mark per priority step from x, right of the bar and clear of the
+        /// arrowheads left of it; returns the x after them.
         /// </summary>
-        private static void DrawIcons(Graphics g, TaskItem task, Rectangle rect)
+        private static int DrawIcons(Graphics g, TaskItem task, int x, int y)
         {
             Color[] statusColors = { Color.Gray, Color.DodgerBlue, Color.LimeGreen, Color.Red, Color.Orange };
-            int y = rect.Y + rect.Height / 2;
             using (Brush status = new SolidBrush(statusColors[(int)task.Status]))
-                g.FillEllipse(status, rect.X - 10, y - 4, 8, 8);
+                g.FillEllipse(status, x, y - 4, 8, 8);
             for (int i = 0; i <= (int)task.Priority; i++)
-                g.FillRectangle(Brushes.Firebrick, rect.X - 14 - 3 * i, y - 1 - 2 * i, 2, 2 + 2 * i);
+                g.FillRectangle(Brushes.Firebrick, x + 11 + 3 * i, y - 1 - 2 * i, 2, 2 + 2 * i);
+            return x + 16 + 3 * (int)task.Priority;
         }
 
         /// <summary>

@@ -221,15 +221,15 @@ namespace KS.Gantt
         /// <summary>
         /// The percent-done bar is the task bar deflated by this size.
         /// </summary>
-        public Size PercentBarDeflate { get; set; } = new Size(0, 8);
+        public Size PercentBarDeflate { get; set { field = value; Invalidate(); } } = new Size(0, 8);
 
-        public BarStyles BarStyle { get; set; }
+        public BarStyles BarStyle { get; set { field = value; Invalidate(); } }
 
-        public bool RandomBarColors { get; set; }
+        public bool RandomBarColors { get; set { field = value; Invalidate(); } }
 
-        public bool ShowIcons { get; set; } = true;
+        public bool ShowIcons { get; set { field = value; Invalidate(); } } = true;
 
-        public bool PathDimming { get; set; }
+        public bool PathDimming { get; set { field = value; Invalidate(); } }
 
         public bool AllowDependencies { get; set; } = true;
 
@@ -239,11 +239,11 @@ namespace KS.Gantt
 
         public TooltipDisplayOptions BarTooltips { get; set; }
 
-        public ItemTextDisplayModes ItemTextDisplay { get; set; }
+        public ItemTextDisplayModes ItemTextDisplay { get; set { field = value; Invalidate(); } }
 
         public SelectionModes SelectionMode { get; set; }
 
-        public ResourceBarStyleModes ResourceBarStyleMode { get; set; }
+        public ResourceBarStyleModes ResourceBarStyleMode { get; set { field = value; Invalidate(); } }
 
         /// <summary>
         /// The order of the rows of a resource diagram; null keeps the order added.
@@ -383,6 +383,7 @@ namespace KS.Gantt
             using (ItemEditor editor = new ItemEditor(item))
                 if (editor.ShowDialog(FindForm()) == DialogResult.OK)
                     editor.Apply();
+            Focus();
         }
 
         /// <summary>
@@ -410,6 +411,7 @@ namespace KS.Gantt
                 return;
             GanttCancelEventArgs before = new GanttCancelEventArgs();
             BeforeDelete?.Invoke(this, before);
+            Focus();
             if (before.Cancel)
                 return;
             SuspendItemLayout();

@@ -149,9 +149,10 @@ namespace KS.Gantt
         /// </summary>
         private IEnumerable<(string Caption, int Width, GanttDataColumn Column)> Columns()
         {
+            int date = TextRenderer.MeasureText(new DateTime(2000, 12, 28, 23, 58, 0).ToString(DateFormat), Font).Width + 12;
             yield return ("Name", 150, null);
-            yield return ("Start", 80, null);
-            yield return ("End", 80, null);
+            yield return ("Start", date, null);
+            yield return ("End", date, null);
             foreach (GanttDataColumn column in TaskColumns.Columns)
                 yield return (column.Caption, 100, column);
         }
@@ -170,6 +171,9 @@ namespace KS.Gantt
             UpdateScrollBar();
         }
 
+        /// <summary>Dates show their time when the chart is finer than days.</summary>
+        private string DateFormat => gantt?.Granularity < Granularities.Day ? "g" : "d";
+
         /// <summary>
         /// The text of a cell; empty for a check box or for dates of a resource.
         /// </summary>
@@ -177,12 +181,11 @@ namespace KS.Gantt
         {
             GanttItem item = row.Item;
             bool dated = item is TaskItem || item is GroupItem;
-            string format = gantt.Granularity < Granularities.Day ? "g" : "d";
             switch (index)
             {
                 case 0: return item.Text;
-                case 1: return dated ? item.StartDate.ToString(format) : "";
-                case 2: return dated ? item.EndDate.ToString(format) : "";
+                case 1: return dated ? item.StartDate.ToString(DateFormat) : "";
+                case 2: return dated ? item.EndDate.ToString(DateFormat) : "";
                 default: return column.EditType == GanttEditTypes.CheckBox ? "" : column.Display(item.GetProperty(column.Name));
             }
         }
@@ -292,15 +295,17 @@ namespace KS.Gantt
             if (editor.SelectedIndex < 0 && column.EditType == GanttEditTypes.EditList)
                 editor.Text = current;
             ComboBox box = editor;
+            // A list without typing stores only what is picked, at once; leaving it keeps the value.
+            Func<string> typed = () => box.DropDownStyle == ComboBoxStyle.DropDown ? box.Text : null;
             editor.SelectionChangeCommitted += (s, e) => CommitEdit((string)box.SelectedItem);
             editor.KeyDown += (s, e) =>
             {
                 if (e.KeyCode == Keys.Enter)
-                    CommitEdit(box.Text);
+                    CommitEdit(typed());
                 else if (e.KeyCode == Keys.Escape)
                     CommitEdit(null);
             };
-            editor.Leave += (s, e) => CommitEdit(box.Text);
+            editor.Leave += (s, e) => CommitEdit(typed());
             Controls.Add(editor);
             editor.Focus();
         }

@@ -139,9 +139,20 @@ namespace KS.Gantt
         }
 
         /// <summary>
-        /// Snaps the dates to the item's granularity; with withParents its groups follow.
+        /// Fits the dates (see Fit); with withParents its groups follow.
         /// </summary>
-        public virtual void Recalculate(bool withParents)
+        public void Recalculate(bool withParents)
+        {
+            Fit();
+            if (withParents)
+                foreach (GroupItem parent in Parents)
+                    parent.Recalculate(true);
+        }
+
+        /// <summary>
+        /// Snaps the dates to the item's granularity.
+        /// </summary>
+        internal virtual void Fit()
         {
             SuspendEvents();
             DateTime start = Gantt.Snap(StartDate, ItemGranularity);
@@ -149,9 +160,6 @@ namespace KS.Gantt
             StartDate = start;
             EndDate = end < start ? start : end;
             ResumeEvents();
-            if (withParents)
-                foreach (GroupItem parent in Parents)
-                    parent.Recalculate(true);
         }
 
         /// <summary>
@@ -311,10 +319,14 @@ namespace KS.Gantt
             OnChanged();
         }
 
-        public override void Recalculate(bool withParents)
+        /// <summary>
+        /// A group with children takes their span, unsnapped.
+        /// </summary>
+        internal override void Fit()
         {
+            if (Children.Count == 0)
+                base.Fit();
             UpdateSpan();
-            base.Recalculate(withParents);
         }
 
         /// <summary>

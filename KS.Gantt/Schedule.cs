@@ -113,16 +113,19 @@ namespace KS.Gantt
         }
 
         /// <summary>
-        /// Searches delays of whole days for the task starts with a small genetic algorithm;
-        /// dependencies hold in every candidate, and the best found stays in Start.
+        /// Searches delays of whole days for the task starts with a small genetic algorithm, down
+        /// to bringing a task forward to the earliest start; dependencies hold in every candidate,
+        /// and the best found stays in Start.
         /// </summary>
-        internal void Solve(int seed, int generations = 60, int population = 30)
+        internal void Solve(int seed, int generations = 150, int population = 30)
         {
             Random random = new Random(seed);
             long[] baseStart = (long[])Start.Clone();
-            int maxDelay = Math.Max(1, (int)((Finish.Ticks - baseStart.DefaultIfEmpty(0).Min()) / TimeSpan.TicksPerDay));
+            long earliest = baseStart.DefaultIfEmpty(0).Min();
+            int maxDelay = Math.Max(1, (int)((Finish.Ticks - earliest) / TimeSpan.TicksPerDay));
+            int[] lowest = baseStart.Select(s => (int)((earliest - s) / TimeSpan.TicksPerDay)).ToArray();
             List<int[]> genomes = Enumerable.Range(0, population)
-                .Select(n => Enumerable.Range(0, tasks.Count).Select(i => n == 0 ? 0 : random.Next(maxDelay / 2 + 1)).ToArray()).ToList();
+                .Select(n => Enumerable.Range(0, tasks.Count).Select(i => n == 0 ? 0 : random.Next(lowest[i], maxDelay / 2 + 1)).ToArray()).ToList();
             int[] best = genomes[0];
             double bestCost = Cost(best, baseStart);
             for (int generation = 0; generation < generations; generation++)
@@ -142,7 +145,7 @@ namespace KS.Gantt
                     int[] child = a.Select((gene, i) => random.Next(2) == 0 ? gene : b[i]).ToArray();
                     int mutate = random.Next(Math.Max(1, child.Length));
                     if (child.Length > 0)
-                        child[mutate] = Math.Max(0, child[mutate] + random.Next(-2, 3));
+                        child[mutate] = Math.Max(lowest[mutate], child[mutate] + random.Next(-2, 3));
                     genomes.Add(child);
                 }
             }
@@ -150,15 +153,15 @@ namespace KS.Gantt
         }
 
         /// <summary>
-        /// Lays out the delays after the base starts and scores over-allocation first, then the
-        /// finish.
+        /// Lays out the delays (below zero: earlier) after the base starts and scores
+        /// over-allocation first, then the finish, then the days delayed or brought forward in all.
         /// </summary>
         private double Cost(int[] delays, long[] baseStart)
         {
             for (int i = 0; i < delays.Length; i++)
                 Start[i] = baseStart[i] + delays[i] * TimeSpan.TicksPerDay;
             ForwardPass();
-            return OverAllocation() * 1000 + (Finish - DateTime.MinValue).TotalDays;
+            return (OverAllocation() * 1000 + (Finish - DateTime.MinValue).TotalDays) * 1000 + delays.Sum(Math.Abs);
         }
     }
 }

@@ -164,7 +164,7 @@ namespace CustomDrawSample
 
         if (x == 0)
         {
-          // string.CompareTo is culture-sensitive, so tour names are ordered by the current
+          // string.Compare is culture-sensitive, so tour names are ordered by the current
           // culture.
           x = string.Compare((string)item1.GetProperty("Tour"), (string)item2.GetProperty("Tour"));
 

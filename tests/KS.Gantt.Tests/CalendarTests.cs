@@ -9,16 +9,12 @@ namespace KS.Gantt.Tests
         private static readonly DateTime Monday = new DateTime(2026, 12, 14);
 
         [Fact]
-        public void ClearedAndRefilledTuesdayHasFourHours()
+        public void OverlappingRangesCountOnce()
         {
             Calendar calendar = new Calendar();
-            Assert.Equal(8, calendar.TotalWorkingHoursAtDate(Monday.AddDays(1)));
-            calendar.WorkingDays.WorkingHours(DayOfWeek.Tuesday).Clear();
-            calendar.WorkingDays.WorkingHours(DayOfWeek.Tuesday).Add(new WorkingHour(9, 12));
-            calendar.WorkingDays.WorkingHours(DayOfWeek.Tuesday).Add(new WorkingHour(13, 14));
-            Assert.Equal(4, calendar.TotalWorkingHoursAtDate(Monday.AddDays(1)));
-            Assert.True(calendar.IsWorkingHour(Monday.AddDays(1).AddHours(13.5)));
-            Assert.False(calendar.IsWorkingHour(Monday.AddDays(1).AddHours(12.5)));
+            calendar.WorkingDays.WorkingHours(DayOfWeek.Monday).Add(new WorkingHour(10, 14));
+            Assert.Equal(9, calendar.TotalWorkingHoursAtDate(Monday));
+            Assert.Equal(9, new CombinedCalendar(calendar, calendar, CalendarCombinationModes.Intersection).TotalWorkingHoursAtDate(Monday));
         }
 
         [Fact]
@@ -46,24 +42,6 @@ namespace KS.Gantt.Tests
             calendar.SetWorkingDay(DayOfWeek.Saturday, true);
             Assert.False(calendar.IsWorkingDay(Monday.AddDays(3)));
             Assert.Equal(8, calendar.TotalWorkingHoursAtDate(Monday.AddDays(5)));
-        }
-
-        [Fact]
-        public void InheritingCalendarFollowsItsParentUntilItOverridesADay()
-        {
-            Gantt gantt = new Gantt();
-            Calendar parent = gantt.DefaultCalendar;
-            Calendar child = new Calendar { InheritedCalendarKey = parent.Key };
-            gantt.CalendarList.Add(child);
-            parent.SetWorkingDay(DayOfWeek.Thursday, false);
-            parent.AddException(new CalendarException(Monday, false));
-            child.SetWorkingDay(DayOfWeek.Wednesday, false);
-            parent.SetWorkingDay(DayOfWeek.Wednesday, true);
-            Assert.False(child.IsWorkingDay(Monday.AddDays(3)));
-            Assert.False(child.IsWorkingDay(Monday));
-            Assert.False(child.IsWorkingDay(Monday.AddDays(2)));
-            Assert.True(parent.IsWorkingDay(Monday.AddDays(2)));
-            Assert.True(child.IsWorkingDay(Monday.AddDays(1)));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -33,6 +34,10 @@ namespace KS.Gantt.Tests
             Assert.Equal(20, gantt.Rows.Count);
             Assert.Equal(Task(1).EndDate.AddDays(5), Task(2).StartDate);
             Assert.True(Task(11).StartDate >= Task(13).EndDate);
+            GanttDataGrid grid = UI.Field<GanttDataGrid>(form, "ganttDataGrid1");
+            var start = ((IEnumerable<(string Caption, int Width, GanttDataColumn Column)>)UI.Call(grid, "Columns")).ElementAt(1);
+            using (Graphics g = grid.CreateGraphics())
+                Assert.InRange(g.MeasureString(new DateTime(2027, 12, 28).ToString("d"), grid.Font).Width, 0, start.Width - 6);
         }
 
         [Fact]
@@ -83,8 +88,10 @@ namespace KS.Gantt.Tests
                 editor.NameBox.Text = "Renamed";
                 editor.AcceptButton.PerformClick();
             });
+            UI.Field<GanttDataGrid>(form, "ganttDataGrid1").Focus();
             UI.Mouse(gantt, "DoubleClick", Center(Task(8)), 2);
             Assert.Equal("Renamed", gantt.Rows[15].Item.Text);
+            Assert.True(gantt.Focused);
         }
     }
 }

@@ -59,10 +59,12 @@ namespace KS.Gantt.Tests
             PropertyDescriptorCollection descriptors = TypeDescriptor.GetProperties(gantt);
             descriptors["RowHeight"].SetValue(gantt, 30);
             Assert.Equal(gantt.HeaderHeight + 90 - gantt.VerticalOffset, gantt.RowBounds(3).Y);
-            Bitmap before = UI.Render(gantt);
-            descriptors["ShowIcons"].SetValue(gantt, true);
-            Rectangle bar = Bar(Task(4));
-            Assert.NotEqual(before.GetPixel(bar.X - 6, bar.Y + bar.Height / 2), UI.Render(gantt).GetPixel(bar.X - 6, bar.Y + bar.Height / 2));
+            int redraws = 0;
+            gantt.Invalidated += (s, e) => redraws++;
+            string[] drawn = { "ShowIcons", "ResourceBarStyleMode", "BarStyle", "RandomBarColors", "PathDimming", "PercentBarDeflate", "ItemTextDisplay" };
+            foreach (string name in drawn)
+                descriptors[name].SetValue(gantt, descriptors[name].GetValue(gantt));
+            Assert.Equal(drawn.Length, redraws);
 
             descriptors["DiagramType"].SetValue(gantt, Gantt.DiagramTypes.RBS);
             Assert.Equal(new[] { "Paul Weber", "Lisa Hart", "Mark Olsen", "Jane Doyle", "Nina Frost" }, gantt.Rows.Select(r => r.Item.Text));
@@ -108,6 +110,8 @@ namespace KS.Gantt.Tests
         public void CustomColumnsShowAndStoreValues()
         {
             GanttDataColumn fruit = grid.TaskColumns.Columns[0];
+            grid.BeginEdit(Task(1), fruit, new Rectangle(0, 40, 100, 20));
+            UI.Call(UI.Field<ComboBox>(grid, "editor"), "OnLeave", EventArgs.Empty);
             Assert.Equal("Value 1", fruit.Display(Task(1).GetProperty("MyColumn")));
             grid.BeginEdit(Task(1), fruit, new Rectangle(0, 40, 100, 20));
             grid.CommitEdit("Tomato");
@@ -139,9 +143,11 @@ namespace KS.Gantt.Tests
                 question = box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Select(f => f.GetValue(box)).OfType<string>().FirstOrDefault(t => t.Contains("delete"));
                 box.DialogResult = DialogResult.No;
             }, "MessageBoxForm");
+            grid.Focus();
             UI.Call(gantt, "OnKeyDown", new KeyEventArgs(Keys.Delete));
             Assert.Equal("Do you really want to delete 2 selected items ?", question);
             Assert.Equal(20, gantt.Rows.Count);
+            Assert.True(gantt.Focused);
 
             UI.WhenOpen<Form>(box => box.DialogResult = DialogResult.Yes, "MessageBoxForm");
             UI.Call(gantt, "OnKeyDown", new KeyEventArgs(Keys.Delete));

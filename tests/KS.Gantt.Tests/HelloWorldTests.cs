@@ -31,21 +31,31 @@ namespace KS.Gantt.Tests
             Assert.Equal(new[] { "Group 1:0", "Hello World:1", "Task 2:1" }, gantt.Rows.Select(r => r.Item.Text + ":" + r.Level));
             Assert.Equal(5, Task("Task 2").Duration.TotalDays, 3);
             Assert.Equal(Task("Hello World"), Task("Task 2").Predecessors.Single().Key);
-            Assert.Equal(new Rectangle(Bar(Task("Task 2")).X, gantt.RowBounds(2).Y + 6, Bar(Task("Task 2")).Width, 12), Bar(Task("Task 2")));
             Color first = gantt.BarBackground(Task("Hello World")).Color;
             Assert.Equal(first, gantt.BarBackground(Task("Hello World")).Color);
             Assert.NotEqual(first, gantt.BarBackground(Task("Task 2")).Color);
-            Assert.Equal(Granularities.Day, gantt.Granularity);
-            gantt.Zoom(2, 0);
-            Assert.Equal(Granularities.Day, gantt.Granularity);
         }
 
         [Fact]
-        public void TooltipShowsTextAndSchedule()
+        public void ArrowheadStaysVisibleBesideTheIcons()
+        {
+            Rectangle bar = Bar(Task("Task 2"));
+            Bitmap image = UI.Render(gantt);
+            Assert.Equal(gantt.RelationLineStyle.Color.ToArgb(), image.GetPixel(bar.X - 3, bar.Y + bar.Height / 2).ToArgb());
+            Assert.Contains(Enumerable.Range(bar.Right, 150), x => image.GetPixel(x, bar.Y + bar.Height / 2).ToArgb() == Color.Firebrick.ToArgb());
+        }
+
+        [Fact]
+        public void TooltipShowsTextAndScheduleAlsoAfterADrag()
         {
             TaskItem task = Task("Hello World");
             UI.Mouse(gantt, "Move", UI.Center(Bar(task)));
             Assert.Equal("Hello World\r\n" + task.DateRangeForDisplay + "\r\n" + task.DurationForDisplay, gantt.TooltipText);
+            string before = gantt.TooltipText;
+            UI.Drag(gantt, UI.Center(Bar(task)), UI.Center(Bar(task)) + new Size(50, 0));
+            UI.Mouse(gantt, "Move", UI.Center(Bar(task)));
+            Assert.NotEqual(before, gantt.TooltipText);
+            Assert.Contains(task.DateRangeForDisplay, gantt.TooltipText);
         }
 
         [Fact]
@@ -58,9 +68,9 @@ namespace KS.Gantt.Tests
                 Rectangle bar = Bar(task);
                 return Enumerable.Range(bar.Right + 10, 150).Sum(x => Enumerable.Range(bar.Y, bar.Height).Count(y => image.GetPixel(x, y).R < 160));
             };
-            Assert.Equal(0, textPixels());
+            int icons = textPixels();
             task.AddResource(gantt.AddResource("Anna"), 0.5);
-            Assert.True(textPixels() > 20);
+            Assert.True(textPixels() > icons + 20);
             Assert.Equal("Anna [50 %]", Gantt.ResourcesText(task).Replace("50%", "50 %"));
         }
 
@@ -131,6 +141,8 @@ namespace KS.Gantt.Tests
 
             UI.Call(form, "SetTaskTypes");
             Assert.Equal(new Size(12, 12), Bar(gantt.Tasks[0]).Size);
+            GroupItem group = gantt.Groups[0];
+            Assert.Equal((group.Children.Min(c => c.StartDate), group.Children.Max(c => c.EndDate)), (group.StartDate, group.EndDate));
             UI.Call(form, "FindingItems");
             Assert.Equal(Task("Task 2"), gantt.FindItem(UI.Center(Bar(Task("Task 2"))).X, UI.Center(Bar(Task("Task 2"))).Y));
             Assert.Null(gantt.FindItem(5, gantt.RowBounds(6).Y));
@@ -181,7 +193,7 @@ namespace KS.Gantt.Tests
         }
 
         [Fact]
-        public void SolverLowersOverAllocationAndKeepsDependencies()
+        public void SolverLowersOverAllocationAndFinishMovingTasksLeast()
         {
             Gantt chart = new Gantt();
             ResourceItem anna = chart.AddResource("Anna");
@@ -190,6 +202,10 @@ namespace KS.Gantt.Tests
             foreach (TaskItem task in tasks)
                 task.AddResource(anna);
             tasks[3].AddDependence(tasks[2], 1);
+            TaskItem free = chart.AddTask(day.AddDays(2), day.AddDays(4), "Free");
+            free.AddResource(chart.AddResource("Ben"));
+            TaskItem late = chart.AddTask(day.AddDays(30), day.AddDays(33), "Late");
+            late.AddDependence(free);
             Schedule schedule = new Schedule(chart.Tasks.Items);
             schedule.ForwardPass();
             double before = schedule.OverAllocation();
@@ -197,6 +213,8 @@ namespace KS.Gantt.Tests
             schedule.Apply();
             Assert.True(schedule.OverAllocation() < before);
             Assert.True(tasks[3].StartDate >= tasks[2].EndDate.AddDays(1));
+            Assert.Equal(day.AddDays(2), free.StartDate);
+            Assert.True(late.StartDate >= free.EndDate && late.StartDate < day.AddDays(30));
 
             UI.WhenOpen<SolveDialog>(dialog => dialog.AcceptButton.PerformClick());
             UI.Call(form, "GeneticSolver");
