@@ -198,6 +198,7 @@ namespace KS.Gantt
                 return;
             int header = gantt.HeaderHeight;
             int bottom = ClientSize.Height - hBar.Height;
+            var columns = Columns().ToList();
             g.SetClip(new Rectangle(0, header, ClientSize.Width, Math.Max(0, bottom - header)));
             for (int i = gantt.VerticalOffset / gantt.RowHeight; i < gantt.Rows.Count; i++)
             {
@@ -210,7 +211,7 @@ namespace KS.Gantt
                 RowBorder.Draw(g, 0, rowRect.Bottom - 1, rowRect.Right, rowRect.Bottom - 1);
                 int x = -hBar.Value;
                 int index = 0;
-                foreach (var column in Columns())
+                foreach (var column in columns)
                 {
                     Rectangle cell = new Rectangle(x, rowRect.Y, column.Width, rowRect.Height);
                     if (column.Column?.EditType == GanttEditTypes.CheckBox)
@@ -239,7 +240,7 @@ namespace KS.Gantt
             using (Brush text = new SolidBrush(HeaderForeground.Color))
             using (StringFormat format = new StringFormat { LineAlignment = StringAlignment.Center, FormatFlags = StringFormatFlags.NoWrap })
             {
-                foreach (var column in Columns())
+                foreach (var column in columns)
                 {
                     g.DrawString(column.Caption, Font, text, new RectangleF(headerX + 3, header / 2, column.Width - 3, header / 2), format);
                     HeaderBorder.Draw(g, headerX + column.Width - 1, 0, headerX + column.Width - 1, header);

@@ -326,7 +326,8 @@ namespace KS.Gantt
         {
             if (Children.Count == 0)
                 base.Fit();
-            UpdateSpan();
+            else
+                UpdateSpan();
         }
 
         /// <summary>
