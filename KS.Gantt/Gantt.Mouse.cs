@@ -51,7 +51,8 @@ namespace KS.Gantt
         {
             base.OnMouseDown(e);
             Focus();
-            Hover(null, Point.Empty);
+            TooltipText = null;
+            toolTip.Hide(this);
             if (e.Button != MouseButtons.Left || e.Y < HeaderHeight)
                 return;
             dragStart = dragNow = e.Location;

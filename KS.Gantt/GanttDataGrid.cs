@@ -296,8 +296,8 @@ namespace KS.Gantt
             if (editor.SelectedIndex < 0 && column.EditType == GanttEditTypes.EditList)
                 editor.Text = current;
             ComboBox box = editor;
-            // A list without typing stores only what is picked, at once; leaving it keeps the value.
-            Func<string> typed = () => box.DropDownStyle == ComboBoxStyle.DropDown ? box.Text : null;
+            // A list without typing stores the selected entry; leaving it with none selected keeps the value.
+            Func<string> typed = () => box.DropDownStyle == ComboBoxStyle.DropDown ? box.Text : (string)box.SelectedItem;
             editor.SelectionChangeCommitted += (s, e) => CommitEdit((string)box.SelectedItem);
             editor.KeyDown += (s, e) =>
             {

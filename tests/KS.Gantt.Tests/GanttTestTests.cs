@@ -98,6 +98,7 @@ namespace KS.Gantt.Tests
             UI.Mouse(gantt, "Move", new Point(from.X + 24, from.Y));
             Assert.Equal(task.StartDate.ToString("d"), Status("StartDate"));
             UI.Mouse(gantt, "Up", new Point(from.X + 24, from.Y));
+            UI.Mouse(gantt, "Move", new Point(from.X + 24, from.Y));
             Assert.Equal("", Status("TaskName"));
             UI.Mouse(gantt, "Move", new Point(from.X + 200, gantt.RowBounds(30).Y));
             UI.Mouse(gantt, "Move", UI.Center(Bar(task)));
@@ -114,7 +115,9 @@ namespace KS.Gantt.Tests
             UI.Call(UI.Field<ComboBox>(grid, "editor"), "OnLeave", EventArgs.Empty);
             Assert.Equal("Value 1", fruit.Display(Task(1).GetProperty("MyColumn")));
             grid.BeginEdit(Task(1), fruit, new Rectangle(0, 40, 100, 20));
-            grid.CommitEdit("Tomato");
+            ComboBox box = UI.Field<ComboBox>(grid, "editor");
+            box.SelectedIndex = box.Items.IndexOf("Tomato");
+            UI.Call(box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
             Assert.Equal(2, Task(1).GetProperty("MyColumn"));
             Assert.Equal("Tomato", fruit.Display(Task(1).GetProperty("MyColumn")));
             grid.BeginEdit(Task(1), fruit, new Rectangle(0, 40, 100, 20));

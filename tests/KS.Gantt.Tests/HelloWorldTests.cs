@@ -53,6 +53,7 @@ namespace KS.Gantt.Tests
             Assert.Equal("Hello World\r\n" + task.DateRangeForDisplay + "\r\n" + task.DurationForDisplay, gantt.TooltipText);
             string before = gantt.TooltipText;
             UI.Drag(gantt, UI.Center(Bar(task)), UI.Center(Bar(task)) + new Size(50, 0));
+            UI.Mouse(gantt, "Move", Point.Empty);
             UI.Mouse(gantt, "Move", UI.Center(Bar(task)));
             Assert.NotEqual(before, gantt.TooltipText);
             Assert.Contains(task.DateRangeForDisplay, gantt.TooltipText);
