@@ -221,9 +221,8 @@ namespace HelloWorld
             resCalendar.InheritedCalendarKey = projectCalendar.Key;
             resCalendar.SetWorkingDay(DayOfWeek.Wednesday, false);
             gantt1.AddResource("Resource 1");
-            // Index 0 is the resource added just above only when the collection held no resources
-            // before.
-            ResourceItem r = gantt1.Resources[0];
+            // The resource added just above is the last one in the collection.
+            ResourceItem r = gantt1.Resources[gantt1.Resources.Count - 1];
             // Resources and tasks also refer to calendars by key.
             r.CalendarKey = resCalendar.Key;
             resCalendar.IsResourceCalendar = true;
