@@ -271,7 +271,7 @@ namespace CustomDrawSample
     {
       // Matches the first tooltip line. Non-task items keep the label the library gives them.
       if (e.Item.ItemType == KS.Gantt.GanttItemType.Task)
-        e.Text = (string) e.Item .GetProperty("Tour") + " - " + e.Item .Text;
+        e.Text = e.Item.GetProperty("Tour") + " - " + e.Item.Text;
     }
 
     #endregion event handlers

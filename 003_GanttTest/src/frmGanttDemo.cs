@@ -510,9 +510,7 @@ namespace Gantt_Test
 		#region Eventhandler
 		private void gantt1_ItemDoubleClick(object sender, GanttItemMouseEventArgs e)
 		{
-			// e.Item is cast to GanttItem before editing; the double-click handler passes it on
-			// for in-place editing.
-			gantt1.EditItem((GanttItem)e.Item);
+			gantt1.EditItem(e.Item);
 		}
 
 		private void gantt1_ItemSelected(object sender, GanttItemCancelEventArgs e)
@@ -564,7 +562,7 @@ namespace Gantt_Test
 		{
 			// While dragging, the status bar tracks the item being moved; once moving or resizing
 			// ends, the labels are cleared.
-			ShowItemStatus((GanttItem)e.Item);
+			ShowItemStatus(e.Item);
 		}
 
 		private void gantt1_ItemsMoved(object sender, EventArgs e)
